@@ -54,7 +54,7 @@ namespace privolin
 				cmd.ExecuteNonQuery();
 				lbRegionQTY.Text="区域合计数量:0";
 				lbQTYall.Text="全盘合计数量:0";
-				string [] fileEntries = System.IO.Directory.GetFiles("\\Application\\Temp","*.txt");
+				string [] fileEntries = System.IO.Directory.GetFiles(ls_expf,"*.txt");
 				foreach(string fileName in fileEntries)
 					System.IO.File.Delete(fileName);
 
@@ -102,7 +102,7 @@ namespace privolin
 
 					//删除文件
 					expa=cboxRegion.Text+"-*.txt";
-					string [] fileEntries = System.IO.Directory.GetFiles("\\Application\\temp",expa);
+					string [] fileEntries = System.IO.Directory.GetFiles(ls_expf,expa);
 					foreach(string fileName in fileEntries)
 						System.IO.File.Delete(fileName);
 
