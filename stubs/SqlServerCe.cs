@@ -94,8 +94,7 @@ namespace System.Data.SqlServerCe
 			SqliteCommand cmd = conn.conn.CreateCommand();
 			cmd.CommandText = CommandText;
 			foreach (SqlCeParameter p in Parameters)
-				if (CommandText.Contains(p.ParameterName))
-					cmd.Parameters.Add(new SqliteParameter(p.ParameterName, p.Value));
+				cmd.Parameters.Add(new SqliteParameter(p.ParameterName, p.Value));
 			return cmd;
 		}
 
