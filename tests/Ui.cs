@@ -16,6 +16,10 @@ namespace privolin.Tests
 	{
 		public static frmMain Start()
 		{
+			// the forms never dispose their fonts: let the finalizers of the last test's forms run
+			// now, not beside this test's drawing, as Mono's System.Drawing is not thread-safe
+			GC.Collect();
+			GC.WaitForPendingFinalizers();
 			string ls_dir = Path.Combine(Path.GetTempPath(), "privolin-" + Guid.NewGuid().ToString("N"));
 			gParameters.DBFile = Path.Combine(ls_dir, "privolin.sdf");
 			gParameters.ExpFile = Path.Combine(ls_dir, "Export") + Path.DirectorySeparatorChar;
