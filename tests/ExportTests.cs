@@ -55,7 +55,7 @@ namespace privolin.Tests
 		}
 
 		[Fact]
-		public void CommaSeparatorWritesCodePage936WithHeader()
+		public void CommaSeparatorWritesCodePage936WithHeaderAndRewritesTheFileWhenRunAgain()
 		{
 			string ls_sep = gParameters.sysSEP;
 			gParameters.sysSEP = ",";
@@ -63,7 +63,11 @@ namespace privolin.Tests
 			{
 				frmExport form = Open();
 				Press(form, Keys.F3);
+				Press(form, Keys.F3);
 				Assert.Equal(new[] { "条形码,\t数量", "6901,9", "6902,1" }, Lines("-TTL-DATEQ10"));
+				Press(form, Keys.F2);
+				Press(form, Keys.F2);
+				Assert.Equal(new[] { "条形码,\t数量", "6901,4" }, Lines("-02-DATEQ4"));
 				form.Close();
 			}
 			finally { gParameters.sysSEP = ls_sep; }

@@ -33,6 +33,13 @@ namespace privolin.Tests
 			txt.Text = "A1";
 			Ui.Answer(DialogResult.Yes, () => Ui.Key(form, "txtRegion_KeyDown", Keys.F2));
 			Assert.Equal(new[] { "01", "02", "03", "04", "A2" }, Regions(form));
+
+			// on the handheld the grid's KeyDown comes before the cell moves
+			Ui.Key(form, "dgRegion_KeyDown", Keys.Down);
+			Ui.Field<DataGrid>(form, "dgRegion").CurrentRowIndex = 1;
+			Assert.Equal("02", txt.Text);
+			Ui.Answer(DialogResult.Yes, () => Ui.Key(form, "dgRegion_KeyDown", Keys.F2));
+			Assert.Equal(new[] { "01", "03", "04", "A2" }, Regions(form));
 			form.Close();
 		}
 

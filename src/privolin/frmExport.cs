@@ -81,7 +81,7 @@ namespace privolin
 
 				if (ls_sep.Equals(","))
 				{
-					sw = new StreamWriter(ls_file,true,Encoding.GetEncoding(936));
+					sw = new StreamWriter(ls_file,false,Encoding.GetEncoding(936));
 					sw.WriteLine("条形码,\t数量");
 				}
 				else
@@ -106,6 +106,7 @@ namespace privolin
 						break; //试用退出.
 					}
 				}
+				rdr.Close();
 				
 				sw.Close();
 				
@@ -139,7 +140,7 @@ namespace privolin
 					
 			if (ls_sep.Equals(","))
 			{
-				sw = new StreamWriter(ls_file,true,Encoding.GetEncoding(936));
+				sw = new StreamWriter(ls_file,false,Encoding.GetEncoding(936));
 				sw.WriteLine("条形码,\t数量");
 			}
 			else
@@ -166,6 +167,7 @@ namespace privolin
 					break; //试用退出.
 				}
 			}
+			rdr.Close();
 			
 			sw.Close();
 			MessageBox.Show("全盘数据导出完成,文件名为 [设备编号-TTL-日期(YYYYMMDD)-Q数量.txt], 文件位置为:" + ls_file,"提示");
@@ -209,6 +211,7 @@ namespace privolin
 					break; //试用退出.
 				}
 			}
+			rdr.Close();
 			
 			sw.Close();
 			MessageBox.Show("全盘数据导出完成,文件名为 [设备编号-TLR-日期(YYYYMMDD)-Q数量.txt], 文件位置为:" + ls_file,"提示");
@@ -260,6 +263,7 @@ namespace privolin
 					break; //试用退出.
 				}
 			}
+			rdr.Close();
 			sw.Close();
 			MessageBox.Show("[" + ls_region + "] 区数据导出完成,文件名为 [设备编号-区域编号-日期(YYYYMMDD)-Q数量.txt],文件位置为:" + ls_file,"提示");
 
