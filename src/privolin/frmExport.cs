@@ -270,7 +270,7 @@ namespace privolin
 			
 		}
 
-		private void cnbRegion_SelectedIndexChanged(object sender, System.EventArgs e)
+		private void cboxRegion_SelectedIndexChanged(object sender, System.EventArgs e)
 		{
 			String ls_region = (string)cboxRegion.Text;
 			String ls_str;
@@ -310,7 +310,7 @@ namespace privolin
 			this.cboxRegion.Name = "cboxRegion";
 			this.cboxRegion.Size = new System.Drawing.Size(132, 33);
 			this.cboxRegion.TabIndex = 4;
-			this.cboxRegion.SelectedIndexChanged += new System.EventHandler(this.cnbRegion_SelectedIndexChanged);
+			this.cboxRegion.SelectedIndexChanged += new System.EventHandler(this.cboxRegion_SelectedIndexChanged);
 			this.cboxRegion.SelectedValueChanged += new System.EventHandler(this.cboxRegion_SelectedValueChanged);
 			this.cboxRegion.KeyDown += new System.Windows.Forms.KeyEventHandler(this.cboxRegion_KeyDown);
 			// 
