@@ -416,12 +416,12 @@ namespace privolin
             System.Data.DataSet myDataSet = new System.Data.DataSet();
 
             // Create a data adapter for the StockInfo table
-            System.Data.SqlServerCe.SqlCeDataAdapter myCommand = new System.Data.SqlServerCe.SqlCeDataAdapter(sqlString, conn);
+            System.Data.SqlServerCe.SqlCeDataAdapter myDataAdapter = new System.Data.SqlServerCe.SqlCeDataAdapter(sqlString, conn);
 
             // Use the data adapter to populate the StockInfo table in the data set
             try 
             {
-                myCommand.Fill(myDataSet, "StockInfo");
+                myDataAdapter.Fill(myDataSet, "StockInfo");
             } 
             catch (Exception ee)
             {
