@@ -272,7 +272,7 @@ namespace privolin
 
 		private void cboxRegion_SelectedIndexChanged(object sender, System.EventArgs e)
 		{
-			String ls_region = (string)cboxRegion.Text;
+			String ls_region = cboxRegion.Text;
 			String ls_str;
 			if (ls_region.Length == 0 || ls_region.Length > 10) return;		
 			
