@@ -132,7 +132,6 @@ namespace privolin
 			DataGridTableStyle my_dgStyle = new DataGridTableStyle();
 			my_dgStyle.MappingName = "StockRegion";
 			DataGridColumnStyle my_dgsCol = new DataGridTextBoxColumn();
-			my_dgsCol = new DataGridTextBoxColumn();
 			my_dgsCol.MappingName = "region";
 			my_dgsCol.HeaderText = "区域编码";
 			my_dgsCol.Width = 100;

@@ -47,8 +47,6 @@ namespace privolin
 			// the TableStyles collection of the DataGrid.
 			DataGridColumnStyle barcodeColumn = new DataGridTextBoxColumn();
 			DataGridColumnStyle qtyColumn = new DataGridTextBoxColumn();
-			barcodeColumn=new DataGridTextBoxColumn();
-			qtyColumn=new DataGridTextBoxColumn();
 			barcodeColumn.MappingName = "barcode";
 			barcodeColumn.HeaderText = "货号";
 			barcodeColumn.Width = 160;
