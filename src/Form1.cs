@@ -371,8 +371,7 @@ namespace privolin
 
 		private void dgRegion_CurrentCellChanged(object sender, System.EventArgs e)
 		{
-			string ls = this.dgRegion[this.dgRegion.CurrentCell.RowNumber, 0].ToString();
-			this.txtRegion.Text = ls;
+			this.txtRegion.Text = this.dgRegion[this.dgRegion.CurrentCell.RowNumber, 0].ToString();
 		}
 
 		private void dgRegion_GotFocus(object sender, System.EventArgs e)
