@@ -264,7 +264,7 @@ namespace privolin
 				return;
 			}
 
-			//1.2 check if there are any data added to the region already
+			//check if there are any data added to the region already
 			this.cmd.CommandText = "SELECT count(*) FROM StockInfo where region like @region";
 			ls = this.cmd.ExecuteScalar().ToString();
 			if (  Convert.ToInt32(ls) > 0)
@@ -275,7 +275,7 @@ namespace privolin
 				return;
 			}
 
-			//1.3 confirm the data delete
+			//confirm the data delete
 			DialogResult dialog_result;
 			dialog_result = MessageBox.Show("是否要删除区域编码" + ls_reg, "提示", MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2);
 			if (dialog_result == DialogResult.Yes)
